@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GarmeTo.Model.DataTransferObjects.Responses.Converter
+{
+    // http://stackoverflow.com/questions/8030538/how-to-implement-custom-jsonconverter-in-json-net-to-deserialize-a-list-of-base
+    public class InterfaceConverter : JsonConverter
+    {
+        private readonly List<Type> _types;
+
+        public InterfaceConverter(params Type[] types)
+        {
+            _types = new List<Type>();
+            _types.AddRange(types);
+        }
+
+        public InterfaceConverter(Type type1)
+        {
+            _types = new List<Type> {type1};
+        }
+
+        public InterfaceConverter(Type type1, Type type2) : this(type1)
+        {
+            _types.Add(type2);
+        }
+
+        public InterfaceConverter(Type type1, Type type2, Type type3) : this(type1, type2)
+        {
+            _types.Add(type3);
+        }
+
+        public InterfaceConverter(Type type1, Type type2, Type type3, Type type4) : this(type1, type2, type3)
+        {
+            _types.Add(type4);
+        }
+
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+        {
+            serializer.Serialize(writer, value);
+        }
+
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue,
+            JsonSerializer serializer)
+        {
+            string jsonString;
+            switch (reader.TokenType)
+            {
+                case JsonToken.StartObject:
+                    var j = JObject.Load(reader);
+                    jsonString = j.ToString();
+                    return ReadNestedJson(jsonString, false, objectType);
+                case JsonToken.StartArray:
+                    var a = JArray.Load(reader);
+                    jsonString = a.ToString();
+                    return ReadNestedJson(jsonString, true, objectType);
+            }
+
+            return null;
+        }
+
+        private object ReadNestedJson(string json, bool isList, Type objectType)
+        {
+            object jsonObject = null;
+            foreach (var t in _types)
+            {
+                var jsonReader = new JsonTextReader(new StringReader(json));
+                var tObject = isList ? typeof(List<>).MakeGenericType(t) : t;
+                var method =
+                    typeof(JsonSerializer).GetMethods()
+                        .First(m => m.Name == "Deserialize" && m.IsGenericMethod)
+                        .MakeGenericMethod(tObject);
+                var serializer = Activator.CreateInstance(typeof(JsonSerializer));
+
+                try
+                {
+                    jsonObject = method.Invoke(serializer, new object[] {jsonReader});
+                    break;
+                }
+                catch (Exception ex)
+                {
+                    var e = ex.InnerException as JsonSerializationException;
+                }
+            }
+
+            if (!isList)
+            {
+                return jsonObject;
+            }
+
+            // if jsonObject is an array return the array
+            var listObject = Activator.CreateInstance(objectType);
+            var methodAdd = objectType.GetMethod("Add");
+            var enumerable = jsonObject as System.Collections.IEnumerable;
+
+            if (enumerable != null)
+            {
+                foreach (var item in enumerable)
+                {
+                    methodAdd.Invoke(listObject, new[] {item});
+                }
+            }
+
+            return listObject;
+        }
+
+        public override bool CanConvert(Type objectType)
+        {
+            return true;
+        }
+    }
+}
