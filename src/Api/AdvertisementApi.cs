@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using GarmeTo.Model.DataTransferObjects;
 using GarmeTo.Model.DataTransferObjects.Responses;
 using AbCommons.Helper;
-using AbCommons.Log;
 using AbCommons.Models;
 using Newtonsoft.Json;
 

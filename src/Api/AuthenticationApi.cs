@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using GarmeTo.Model.DataTransferObjects;
 using AbCommons;
 using AbCommons.Helper;
-using AbCommons.Log;
 using AbCommons.Models;
 using Newtonsoft.Json.Linq;
 
@@ -97,7 +96,7 @@ namespace GarmeTo.Model.Api
             switch (code)
             {
                 case 200:
-                    return LoginSuccessHandler(jObject[JsonData]);
+                    return LoginSuccessHandler(user, jObject[JsonData]);
                 case 403:
                     return LoginWrongHandler();
                 case 506:
@@ -107,8 +106,9 @@ namespace GarmeTo.Model.Api
             }
         }
 
-        private static LoginResult LoginSuccessHandler(JToken json)
+        private static LoginResult LoginSuccessHandler(User user, JToken json)
         {
+            user.Token = json?[JsonToken]?.ToString();
             return LoginResult.Success;
         }
 

@@ -7,7 +7,8 @@ namespace GarmeTo.Model.Api
 {
     public static class GarmeTo
     {
-        public const string Api = "https://key.vendor.example/index.php";
+        public static string Api =>
+            Environment.GetEnvironmentVariable("GARMETO_API") ?? "https://key.vendor.example/index.php";
         public const string MethodProductInfo = "productInfo";
         public const string MethodRegisterPrograms = "registerPrograms";
         public const string MethodCallProductApiFunction = "callProductAPIFunction";

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Threading.Tasks;
 using AbCommons.Helper;
-using AbCommons.Log;
 using AbCommons.Models;
 
 namespace GarmeTo.Model.Api

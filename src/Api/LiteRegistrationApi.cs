@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Threading.Tasks;
 using GarmeTo.Model.DataTransferObjects;
 using AbCommons.Helper;
-using AbCommons.Log;
 using AbCommons.Models;
 using Version = GarmeTo.Model.DataTransferObjects.Version;
 

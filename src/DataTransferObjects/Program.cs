@@ -1,6 +1,5 @@
 using System;
 using AbCommons.Collections;
-using AbLog;
 
 namespace GarmeTo.Model.DataTransferObjects
 {

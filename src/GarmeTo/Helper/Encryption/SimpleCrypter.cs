@@ -18,7 +18,7 @@ namespace GarmeTo.Helper.Encryption
 
             string saltic = c + salt;
 
-            return BCrypt.BCrypt.HashPassword(tobehashed, saltic);
+            return BCrypt.Net.BCrypt.HashPassword(tobehashed, saltic);
         }
 
         public static string EncryptIt(string s, string keyStr, string ivStr)

@@ -1,0 +1,11 @@
+namespace AbCommons
+{
+    public enum LoginResult
+    {
+        Success,
+        LoginWrong,
+        ContactSupport,
+        Later,
+        UnhandledError
+    }
+}

@@ -1,0 +1,7 @@
+namespace GarmeTo.Model.DataTransferObjects.Responses.Advertisements
+{
+    public interface IAdvertisment
+    {
+        int Showtime { get; set; }
+    }
+}
