@@ -21,7 +21,6 @@ namespace KeyServer
         private readonly JsonNode _data;
         private readonly HttpListener _listener = new HttpListener();
         private readonly Dictionary<string, string> _tokens = new Dictionary<string, string>();
-        private readonly HashSet<string> _activationRequests = new HashSet<string>();
 
         public Server(string dataFile, int port)
         {
@@ -140,7 +139,6 @@ namespace KeyServer
             {
                 return (400, null, "email not valid");
             }
-            _activationRequests.Add(email);
             Console.WriteLine("Activation link for " + email);
             return (200, new JsonObject {["isvalid"] = true}, null);
         }

@@ -13,6 +13,8 @@ namespace AbCommons.Collections
         private const string ItemElement = "item";
         private const string KeyElement = "key";
         private const string ValueElement = "value";
+        private static readonly XmlSerializer KeySerializer = new XmlSerializer(typeof(TKey));
+        private static readonly XmlSerializer ValueSerializer = new XmlSerializer(typeof(TValue));
 
         public XmlSchema GetSchema()
         {
@@ -21,8 +23,6 @@ namespace AbCommons.Collections
 
         public void ReadXml(XmlReader reader)
         {
-            var keySerializer = new XmlSerializer(typeof(TKey));
-            var valueSerializer = new XmlSerializer(typeof(TValue));
             var isEmpty = reader.IsEmptyElement;
             reader.ReadStartElement();
             if (isEmpty)
@@ -33,10 +33,10 @@ namespace AbCommons.Collections
             {
                 reader.ReadStartElement(ItemElement);
                 reader.ReadStartElement(KeyElement);
-                var key = (TKey) keySerializer.Deserialize(reader);
+                var key = (TKey) KeySerializer.Deserialize(reader);
                 reader.ReadEndElement();
                 reader.ReadStartElement(ValueElement);
-                var value = (TValue) valueSerializer.Deserialize(reader);
+                var value = (TValue) ValueSerializer.Deserialize(reader);
                 reader.ReadEndElement();
                 reader.ReadEndElement();
                 Add(key, value);
@@ -46,16 +46,14 @@ namespace AbCommons.Collections
 
         public void WriteXml(XmlWriter writer)
         {
-            var keySerializer = new XmlSerializer(typeof(TKey));
-            var valueSerializer = new XmlSerializer(typeof(TValue));
             foreach (var pair in this)
             {
                 writer.WriteStartElement(ItemElement);
                 writer.WriteStartElement(KeyElement);
-                keySerializer.Serialize(writer, pair.Key);
+                KeySerializer.Serialize(writer, pair.Key);
                 writer.WriteEndElement();
                 writer.WriteStartElement(ValueElement);
-                valueSerializer.Serialize(writer, pair.Value);
+                ValueSerializer.Serialize(writer, pair.Value);
                 writer.WriteEndElement();
                 writer.WriteEndElement();
             }
