@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
@@ -8,8 +9,10 @@ using AbCommons;
 using AbCommons.Models;
 using GarmeTo.Model.Api;
 using GarmeTo.Model.DataTransferObjects;
+using GarmeTo.Model.DataTransferObjects.Responses;
 using GarmeTo.Model.DataTransferObjects.Responses.Advertisements;
 using KeyServer;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -75,6 +78,11 @@ namespace GarmeTo.Model.Tests
 
             var ad = Assert.IsType<ImageAdvertisment>(Assert.Single(Assert.Single(ads).Content));
             Assert.Equal("Get GarmeTo Tools", ad.LinkText);
+
+            var mixed = Assert.Single(await AdvertisementApi.GetAdvertisements(App, Culture, 300, 250)).Content;
+            Assert.Equal(new[] {typeof(HtmlAdvertisment), typeof(ImageAdvertisment)}, mixed.Select(c => c.GetType()));
+            Assert.ThrowsAny<Exception>(() =>
+                JsonConvert.DeserializeObject<Advertisement>("{\"Content\": [{\"Showtime\": 1}]}"));
         }
 
         [Fact]

@@ -66,6 +66,7 @@ namespace GarmeTo.Model.DataTransferObjects.Responses.Converter
         private object ReadNestedJson(string json, bool isList, Type objectType)
         {
             object jsonObject = null;
+            Exception error = null;
             foreach (var t in _types)
             {
                 var jsonReader = new JsonTextReader(new StringReader(json));
@@ -83,19 +84,21 @@ namespace GarmeTo.Model.DataTransferObjects.Responses.Converter
                 }
                 catch (Exception ex)
                 {
-                    var e = ex.InnerException as JsonSerializationException;
+                    error = ex.InnerException ?? ex;
                 }
             }
 
             if (!isList)
             {
-                return jsonObject;
+                return jsonObject == null && error != null ? throw error : jsonObject;
             }
 
             // if jsonObject is an array return the array
             var listObject = Activator.CreateInstance(objectType);
             var methodAdd = objectType.GetMethod("Add");
-            var enumerable = jsonObject as System.Collections.IEnumerable;
+            // a list of mixed types is read item by item
+            var enumerable = jsonObject as System.Collections.IEnumerable ??
+                JArray.Parse(json).Select(item => ReadNestedJson(item.ToString(), false, objectType));
 
             if (enumerable != null)
             {
