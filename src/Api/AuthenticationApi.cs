@@ -38,8 +38,7 @@ namespace GarmeTo.Model.Api
             };
             GarmeTo.AddStandartParamter(ref param, appInformation, cultureInfo);
 
-            var answer = await InternetHelper.PostRequest(GarmeTo.Api, param, 15000);
-            var json = answer;
+            var json = await InternetHelper.PostRequest(GarmeTo.Api, param, 15000);
             if (string.IsNullOrWhiteSpace(json))
             {
                 return false;
@@ -81,8 +80,7 @@ namespace GarmeTo.Model.Api
             };
             GarmeTo.AddStandartParamter(ref param, appInformation, cultureInfo);
 
-            var answer = await InternetHelper.PostRequest(GarmeTo.Api, param, 15000);
-            var json = answer;
+            var json = await InternetHelper.PostRequest(GarmeTo.Api, param, 15000);
             if (string.IsNullOrWhiteSpace(json))
             {
                 return LoginResult.Later;
@@ -137,8 +135,7 @@ namespace GarmeTo.Model.Api
                 {ParameterPassword, token}
             };
 
-            var answer = await InternetHelper.PostRequest(GarmeTo.Api, param, 15000);
-            var json = answer;
+            var json = await InternetHelper.PostRequest(GarmeTo.Api, param, 15000);
             if (string.IsNullOrWhiteSpace(json))
             {
                 return InvalidToken();

@@ -32,8 +32,7 @@ namespace GarmeTo.Model.Api
             GarmeTo.AddStandartParamter(ref param, appInformation, cultureInfo);
             try
             {
-                // ReSharper disable once UnusedVariable
-                var json = await InternetHelper.GetRequest(GarmeTo.Api, param, 15000);
+                await InternetHelper.GetRequest(GarmeTo.Api, param, 15000);
                 return true;
             }
             catch (Exception)

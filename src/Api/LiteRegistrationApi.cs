@@ -26,8 +26,7 @@ namespace GarmeTo.Model.Api
                 {GarmeTo.ParameterEmail, email}
             };
             GarmeTo.AddStandartParamter(ref param, appInformation, cultureInfo);
-            var answer = await InternetHelper.GetRequest(GarmeTo.Api, param, 15000);
-            var json = answer;
+            var json = await InternetHelper.GetRequest(GarmeTo.Api, param, 15000);
             if (string.IsNullOrWhiteSpace(json))
             {
                 return false;
@@ -63,8 +62,7 @@ namespace GarmeTo.Model.Api
             string json;
             try
             {
-                var answer = await InternetHelper.GetRequest(GarmeTo.Api, param, 15000);
-                json = answer;
+                json = await InternetHelper.GetRequest(GarmeTo.Api, param, 15000);
             }
             catch (Exception)
             {
@@ -97,8 +95,7 @@ namespace GarmeTo.Model.Api
             GarmeTo.AddStandartParamter(ref param, appInformation, cultureInfo);
             try
             {
-                var answer = await InternetHelper.GetRequest(GarmeTo.Api, param, 15000);
-                var json = answer;
+                var json = await InternetHelper.GetRequest(GarmeTo.Api, param, 15000);
                 return !string.IsNullOrWhiteSpace(json) && json.Contains(ResponseIsvalid);
             }
             catch (Exception)
