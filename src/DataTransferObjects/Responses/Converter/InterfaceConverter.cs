@@ -47,17 +47,12 @@ namespace GarmeTo.Model.DataTransferObjects.Responses.Converter
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue,
             JsonSerializer serializer)
         {
-            string jsonString;
             switch (reader.TokenType)
             {
                 case JsonToken.StartObject:
-                    var j = JObject.Load(reader);
-                    jsonString = j.ToString();
-                    return ReadNestedJson(jsonString, false, objectType);
+                    return ReadNestedJson(JObject.Load(reader).ToString(), false, objectType);
                 case JsonToken.StartArray:
-                    var a = JArray.Load(reader);
-                    jsonString = a.ToString();
-                    return ReadNestedJson(jsonString, true, objectType);
+                    return ReadNestedJson(JArray.Load(reader).ToString(), true, objectType);
             }
 
             return null;
@@ -70,21 +65,17 @@ namespace GarmeTo.Model.DataTransferObjects.Responses.Converter
             foreach (var t in _types)
             {
                 var jsonReader = new JsonTextReader(new StringReader(json));
-                var tObject = isList ? typeof(List<>).MakeGenericType(t) : t;
-                var method =
-                    typeof(JsonSerializer).GetMethods()
-                        .First(m => m.Name == "Deserialize" && m.IsGenericMethod)
-                        .MakeGenericMethod(tObject);
-                var serializer = Activator.CreateInstance(typeof(JsonSerializer));
+                var targetType = isList ? typeof(List<>).MakeGenericType(t) : t;
+                var serializer = new JsonSerializer();
 
                 try
                 {
-                    jsonObject = method.Invoke(serializer, new object[] {jsonReader});
+                    jsonObject = serializer.Deserialize(jsonReader, targetType);
                     break;
                 }
                 catch (Exception ex)
                 {
-                    error = ex.InnerException ?? ex;
+                    error = ex;
                 }
             }
 
