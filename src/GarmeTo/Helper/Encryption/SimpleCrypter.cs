@@ -12,13 +12,13 @@ namespace GarmeTo.Helper.Encryption
 
         public static string SimpleBcryptHash(string tobehashed, int complexity = 4, string salt = "SaltPlaceholder0000000")
         {
-            string c = complexity < 10 ? "$2a$0" : "$2a$";
+            string prefix = complexity < 10 ? "$2a$0" : "$2a$";
 
-            c += complexity + "$";
+            prefix += complexity + "$";
 
-            string saltic = c + salt;
+            string bcryptSalt = prefix + salt;
 
-            return BCrypt.Net.BCrypt.HashPassword(tobehashed, saltic);
+            return BCrypt.Net.BCrypt.HashPassword(tobehashed, bcryptSalt);
         }
 
         public static string EncryptIt(string s, string keyStr, string ivStr)
