@@ -91,12 +91,9 @@ namespace GarmeTo.Model.DataTransferObjects.Responses.Converter
             var enumerable = jsonObject as System.Collections.IEnumerable ??
                 JArray.Parse(json).Select(item => ReadNestedJson(item.ToString(), false, objectType));
 
-            if (enumerable != null)
+            foreach (var item in enumerable)
             {
-                foreach (var item in enumerable)
-                {
-                    methodAdd.Invoke(listObject, new[] {item});
-                }
+                methodAdd.Invoke(listObject, new[] {item});
             }
 
             return listObject;
